@@ -139,6 +139,12 @@ namespace Microsoft.WelcomeCenter
                         base.OnKeyDown (e);
                 }
 
+                // Up and Down are dialog keys on the desktop: ask for them, or OnKeyDown never sees them
+                protected override bool IsInputKey (Keys keyData)
+                {
+                        return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey (keyData);
+                }
+
                 public event EventHandler SelectedIndexChanged ;
                 protected virtual void OnSelectedIndexChanged (EventArgs e)
                 {
