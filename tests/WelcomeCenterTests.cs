@@ -81,6 +81,7 @@ public class WelcomeCenterTests
                         inText = text;
                 }
                 Assert.Equal (2, lines);
+                list.Width = 40; // too narrow for any text: the smallest font, not a failed resize
                 list.FindForm ().Dispose ();
         }
 
@@ -133,6 +134,10 @@ public class WelcomeCenterTests
                 Assert.Equal (6, list.VisibleItems[0]);
                 ((VScrollBar)list.Controls[0]).Value = 7;
                 Assert.Equal (SystemColors.Highlight.ToArgb (), Paint (list).GetPixel (2, 1 * 48 + 24).ToArgb ());
+                // collapsed (as when minimised) with the last row chosen, the list keeps that row in view
+                list.SelectedIndex = 9;
+                list.Height = 0;
+                Assert.Equal (9, list.VisibleItems[0]);
                 list.FindForm ().Dispose ();
         }
 

@@ -79,11 +79,12 @@ namespace Microsoft.WelcomeCenter
                         maxLength /= 10;
                         this.textFont.Dispose();
                         this.textFont = GetTestFont();
-                        maxHeight = (int)Graphics.FromImage (this.Buffer).MeasureString (CustomList.TALL_STRING,textFont ).Height ;
+                        Graphics g = Graphics.FromImage (this.Buffer);
+                        maxHeight = (int)g.MeasureString (CustomList.TALL_STRING,textFont ).Height ;
                         foreach (ListItem item in this.Items)
                         {
-                                int realWidth = (int) Graphics.FromImage (this.Buffer).MeasureString(item.Title,textFont).Width ;
-                                int itemHeight = (int) Graphics.FromImage (this.Buffer).MeasureString(item.Title,textFont).Height ;
+                                int realWidth = (int) g.MeasureString(item.Title,textFont).Width ;
+                                int itemHeight = (int) g.MeasureString(item.Title,textFont).Height ;
                                 if(itemHeight > maxHeight){
                                         tallString = item.Title ;
                                         maxHeight = itemHeight ;
@@ -104,7 +105,7 @@ namespace Microsoft.WelcomeCenter
                                 foreach (ListItem item in this.Items)
                                 {
                                         longestHalf = GetLongestHalf (item.Title);
-                                        int realWidth = (int)Graphics.FromImage (this.Buffer).MeasureString (longestHalf, textFont).Width ;
+                                        int realWidth = (int)g.MeasureString (longestHalf, textFont).Width ;
                                         if (realWidth > maxWidth)
                                         {
                                                 longestString = longestHalf;
@@ -113,7 +114,8 @@ namespace Microsoft.WelcomeCenter
                                 }
                                 maxHeight = CalcFontSize (longestString, tallString, maxLength, (IMG_H * 5 / 8));
                         }
-                        maxWidth = (int)Graphics.FromImage (this.Buffer).MeasureString (longestString, textFont).Width;
+                        maxWidth = (int)g.MeasureString (longestString, textFont).Width;
+                        g.Dispose ();
                         this.textHeight = maxHeight;
                }
 
@@ -127,16 +129,18 @@ namespace Microsoft.WelcomeCenter
                         int maxWidth = 0;
                         int calHeight = 0;
                         int test = 0;
+                        Graphics g = Graphics.FromImage (this.Buffer);
                         do {
                                 test++;
                                 this.textFont.Dispose ();
                                 this.textFont = new Font (Font.Name, test, fontStyle);
-                                maxWidth = (int) Graphics.FromImage (this.Buffer).MeasureString(longStr ,textFont).Width ;
-                                calHeight = (int) Graphics.FromImage (this.Buffer).MeasureString(tallStr ,textFont).Height ;
+                                maxWidth = (int) g.MeasureString(longStr ,textFont).Width ;
+                                calHeight = (int) g.MeasureString(tallStr ,textFont).Height ;
                         } while(maxWidth < maxLength && calHeight < maxHeight) ;
                         this.textFont.Dispose();
-                        this.textFont = new Font (Font.Name, test - 1, fontStyle);
-                        calHeight = (int) Graphics.FromImage (this.Buffer).MeasureString(tallStr ,textFont).Height ;
+                        this.textFont = new Font (Font.Name, Math.Max (test - 1, 1), fontStyle);
+                        calHeight = (int) g.MeasureString(tallStr ,textFont).Height ;
+                        g.Dispose ();
                         return calHeight;
                 }
 
@@ -279,6 +283,7 @@ namespace Microsoft.WelcomeCenter
                                 itemsY += ItemHeight;
                         }
                         g.Dispose() ;
+                        imgAttr.Dispose ();
                         e.Graphics.DrawImage (Buffer, this.Bounds.X, this.Bounds.Y);
                 }
         }

@@ -95,7 +95,9 @@ namespace Microsoft.WelcomeCenter
                 }
                 void CreateBuffer ()
                 {
-                        buffer = new Bitmap (this.Width, this.Height);
+                        if (buffer != null)
+                                buffer.Dispose ();
+                        buffer = new Bitmap (Math.Max (this.Width, 1), Math.Max (this.Height, 1));
                 }
 
                 void ScrollValueChanged (object o, EventArgs e)
@@ -158,12 +160,13 @@ namespace Microsoft.WelcomeCenter
                 {
                         int drawCount ;
                         System.Drawing.Size tmpSize = this.ClientSize ;
-                        drawCount = tmpSize.Height / ItemHeight ;
+                        drawCount = Math.Max (tmpSize.Height / ItemHeight, 1) ;
 
                         CreateBuffer ();
                         if(resizeScrollbar) {
                                 resizeScrollbar = false;
-                                ScrollBar.Width = (int)(ScrollBar.Width *  (Graphics.FromImage (this.Buffer).DpiX / BASE_DPI));
+                                using (Graphics g = Graphics.FromImage (this.Buffer))
+                                        ScrollBar.Width = (int)(ScrollBar.Width *  (g.DpiX / BASE_DPI));
                         }
                         this.ScrollBar.Bounds =
                                 new Rectangle (this.ClientSize.Width - ScrollBar.Width, 0,
