@@ -261,8 +261,7 @@ namespace Microsoft.WelcomeCenter
                                                 new Rectangle (IMG_OFFSETX, itemsY + 8, IMG_W, IMG_H),
                                                 0, 0, IMG_W, IMG_H, GraphicsUnit.Pixel, imgAttr);
                                 }
-                                Rectangle r = e.ClipRectangle ;
-                                int maxLength = r.Width - this.ScrollBar.Width 
+                                int maxLength = e.ClipRectangle.Width - this.ScrollBar.Width 
                                         - IMG_W - IMG_OFFSETX - TEXT_OFFSETX;
                                 int showPosition = 0;
                                 int offset = itemsY + ItemHeight / 2 - textHeight;

@@ -27,7 +27,7 @@ namespace Microsoft.WelcomeCenter
                 public OwnerDrawnList ()
                 {
                         scrollbar = new VScrollBar ();
-                        ScrollBar.Parent = (Control) this;
+                        ScrollBar.Parent = this;
                         ScrollBar.Visible = true;
                         ScrollBar.SmallChange =1 ;
                         ScrollBar.ValueChanged += new EventHandler (ScrollValueChanged );
@@ -158,9 +158,7 @@ namespace Microsoft.WelcomeCenter
 
                 protected override void OnResize (EventArgs e)
                 {
-                        int drawCount ;
-                        System.Drawing.Size tmpSize = this.ClientSize ;
-                        drawCount = Math.Max (tmpSize.Height / ItemHeight, 1) ;
+                        int drawCount = Math.Max (this.ClientSize.Height / ItemHeight, 1) ;
 
                         CreateBuffer ();
                         if(resizeScrollbar) {
